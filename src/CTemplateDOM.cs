@@ -1,0 +1,24 @@
+using ApplicationDoc;
+
+namespace BDJApplicationDOMCore
+{
+    /// <summary>
+    /// Template document. AddDOM never sets HandleID, yet GetDOMIDByPath returns it.
+    /// </summary>
+    public class CTemplateDOM : AppDocument
+    {
+        private string m_strTemplatePath;
+        private uint m_unIDNumber;
+
+        public string TemplatePath
+        {
+            get { return m_strTemplatePath; }
+            set { m_strTemplatePath = value; }
+        }
+        public uint HandleID
+        {
+            get { return m_unIDNumber; }
+            set { m_unIDNumber = value; }
+        }
+    }
+}
