@@ -51,8 +51,7 @@ namespace BDJApplicationDOMCore
         }
 
         /// <summary>
-        /// Yields the first match's HandleID, not its registry key. A miss also yields 0, which is
-        /// a valid key, so check the result.
+        /// Yields the first matching template's registry key; a miss yields uint.MaxValue.
         /// </summary>
         public static bool GetDOMIDByPath(string strTemplatePath, out uint unDOMSpecifiedID)
         {
@@ -63,13 +62,13 @@ namespace BDJApplicationDOMCore
                     CTemplateDOM tempDOM = (CTemplateDOM)(keyValue.Value);
                     if (tempDOM.TemplatePath.Equals(strTemplatePath))
                     {
-                        unDOMSpecifiedID = tempDOM.HandleID;
+                        unDOMSpecifiedID = keyValue.Key;
                         return (true);
                     }
                 }
             }
 
-            unDOMSpecifiedID = 0;
+            unDOMSpecifiedID = uint.MaxValue;
             return (false);
         }
     }

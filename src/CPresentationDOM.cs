@@ -529,7 +529,7 @@ namespace BDJApplicationDOMCore
                 XmlAttribute attribute = CreateXmlAttribute(strAttName, rvalue);
                 if (attribute == null)
                     return (bResult);
-                XmlNamedNodeMap attributes = node.Attributes;
+                XmlAttributeCollection attributes = node.Attributes;
                 attributes.Append(attribute);
                 bResult = true;
             }
@@ -881,10 +881,9 @@ namespace BDJApplicationDOMCore
         {
             bool bResult = false;
 
-            // RemoveAll also drops the navigationInfo ID attribute. The field is used directly, so
-            // NavRootNode must have been read at least once. The cleared sub-roots are rebuilt on
-            // their next read.
-            m_NavRootNode.RemoveAll();
+            // RemoveAll also drops the navigationInfo ID attribute. The cleared sub-roots are
+            // rebuilt on their next read.
+            NavRootNode.RemoveAll();
    
             m_DateInfoRootNode = null;
             m_LivePageNode = null;

@@ -3,7 +3,7 @@ using ApplicationDoc;
 namespace BDJApplicationDOMCore
 {
     /// <summary>
-    /// Template document. AddDOM never sets HandleID, yet GetDOMIDByPath returns it.
+    /// Template document. AddDOM never sets HandleID; GetDOMIDByPath returns the registry key.
     /// </summary>
     public class CTemplateDOM : AppDocument
     {
