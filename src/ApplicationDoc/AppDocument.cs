@@ -107,7 +107,7 @@ namespace ApplicationDoc
             m_DOMTree = new XmlDocument();
             m_DOMTree.AppendChild(m_DOMTree.CreateXmlDeclaration("1.0", "utf-8", null));
             m_DOMTree.AppendChild(m_DOMTree.CreateElement(TagDefine.TagNode.presentation.ToString(), strNameSpace));
-            return (m_DOMTree.DocumentElement != null);
+            return (true);
         }
 
         #endregion
