@@ -103,13 +103,15 @@ namespace BDJApplicationDOMCore
         }
 
         /// <summary>
-        /// The first read appends a new dateInfo element under NavRootNode without searching the
-        /// tree. Later reads return the cached node.
+        /// The first read takes the dateInfo child of NavRootNode, or appends a new one when there
+        /// is none. Later reads return the cached node.
         /// </summary>
         public XmlNode DateInfoRoot
         {
             get
             {
+                if (m_DateInfoRootNode == null && NavRootNode != null)
+                    m_DateInfoRootNode = _FindNavRootChild(NavElemTagName.dateInfo);
                 if (m_DateInfoRootNode == null && NavRootNode != null)
                 {
                     m_DateInfoRootNode = CreateXmlElement(NavElemTagName.dateInfo.ToString());
@@ -121,8 +123,9 @@ namespace BDJApplicationDOMCore
         }
 
         /// <summary>
-        /// Exists only while editing is enabled. With editing disabled, the getter removes any node
-        /// it holds and returns null, so callers must check for null.
+        /// Exists only while editing is enabled, taken from NavRootNode's titlesInfo child or else
+        /// appended. With editing disabled, the getter removes any node it holds and returns null,
+        /// so callers must check for null.
         /// </summary>
         public XmlNode TitlesInfoRoot
         {
@@ -131,10 +134,12 @@ namespace BDJApplicationDOMCore
                 if (m_bEnableEditingDOMItem)
                 {
                     if (m_TitlesInfoRootNode == null && NavRootNode != null)
+                        m_TitlesInfoRootNode = _FindNavRootChild(NavElemTagName.titlesInfo);
+                    if (m_TitlesInfoRootNode == null && NavRootNode != null)
                     {
                         m_TitlesInfoRootNode = CreateXmlElement(NavElemTagName.titlesInfo.ToString());
                         AddChildNode(NavRootNode, m_TitlesInfoRootNode);
-                        SetNavElemAttribute(m_TitlesInfoRootNode, TagDefine.TagAttribute.ID.ToString(), NavElemTagName.titleInfo.ToString());
+                        SetNavElemAttribute(m_TitlesInfoRootNode, TagDefine.TagAttribute.ID.ToString(), NavElemTagName.titlesInfo.ToString());
                     }
                 }
                 else
@@ -151,7 +156,8 @@ namespace BDJApplicationDOMCore
         }
 
         /// <summary>
-        /// Follows the same editing rule as TitlesInfoRoot: null when editing is disabled.
+        /// Follows the same editing rule as TitlesInfoRoot: null when editing is disabled. A stored
+        /// livePage child of NavRootNode is taken before a new one is appended.
         /// </summary>
         public XmlNode LivePageNode
         {
@@ -159,6 +165,8 @@ namespace BDJApplicationDOMCore
             {
                 if (m_bEnableEditingDOMItem)
                 {
+                    if (m_LivePageNode == null && NavRootNode != null)
+                        m_LivePageNode = _FindNavRootChild(NavElemTagName.livePage);
                     if (m_LivePageNode == null && NavRootNode != null)
                     {
                         m_LivePageNode = CreateXmlElement(NavElemTagName.livePage.ToString());
@@ -194,6 +202,8 @@ namespace BDJApplicationDOMCore
             {
                 if (m_bEnableEditingDOMItem)
                 {
+                    if (m_ResourcesInfoRoot == null && NavRootNode != null)
+                        m_ResourcesInfoRoot = _FindNavRootChild(NavElemTagName.resourcesInfo);
                     if (m_ResourcesInfoRoot == null && NavRootNode != null)
                     {
                         m_ResourcesInfoRoot = CreateXmlElement(NavElemTagName.resourcesInfo.ToString());
@@ -272,13 +282,16 @@ namespace BDJApplicationDOMCore
             :
             base(srcDOM, strNameSpace)
         {
-            // With bEnableEditingDOMItem false, the titles, live-page and resources roots all read
-            // as null on this copy.
+            // With bEnableEditingDOMItem false, the copied titles, live-page and resources roots are
+            // removed, and all read as null on this copy.
             this.TemplateID = srcDOM.TemplateID;
             m_bEnableEditingDOMItem = bEnableEditingDOMItem;
             m_bHLObjectStatus = srcDOM.ENABLEHIGHLIGHT;
-            if (m_NavRootNode != null)
+            if (!m_bEnableEditingDOMItem && NavRootNode != null)
             {
+                m_LivePageNode = _FindNavRootChild(NavElemTagName.livePage);
+                m_ResourcesInfoRoot = _FindNavRootChild(NavElemTagName.resourcesInfo);
+                m_TitlesInfoRootNode = _FindNavRootChild(NavElemTagName.titlesInfo);
                 if (m_LivePageNode != null)
                 {
                     m_LivePageNode.RemoveAll();
@@ -563,6 +576,20 @@ namespace BDJApplicationDOMCore
         }
 
         /// <summary>
+        /// Finds the first direct child of NavRootNode with the tag name, so roots stored in a
+        /// loaded or copied tree are reused; null when there is none.
+        /// </summary>
+        private XmlNode _FindNavRootChild(NavElemTagName enTagName)
+        {
+            foreach (XmlNode node in NavRootNode.ChildNodes)
+            {
+                if (node.LocalName == enTagName.ToString())
+                    return (node);
+            }
+            return (null);
+        }
+
+        /// <summary>
         /// Depth-first, with children searched before the node itself, so a matching descendant
         /// wins over a matching ancestor.
         /// </summary>
@@ -696,27 +723,32 @@ namespace BDJApplicationDOMCore
                 if (parentnode != DateInfoRoot)
                 {
                     {
-                        // Both timestamps are copied from the first sorted child that has
-                        // EARLIEST_TIMESTAMP; a missing LATEST_TIMESTAMP becomes "0". Without such
-                        // a child, the parent keeps what it had.
+                        // The parent spans the children that have EARLIEST_TIMESTAMP: the smallest
+                        // EARLIEST_TIMESTAMP and the largest LATEST_TIMESTAMP, a missing one counting
+                        // as 0. Without such a child, the parent keeps what it had.
+                        long lEarliest = long.MaxValue;
+                        long lLatest = long.MinValue;
                         for (XmlNode curchild = parentnode.FirstChild; curchild != null; curchild = curchild.NextSibling)
                         {
                             if (curchild.Attributes[TagDefine.TagAttribute.EARLIEST_TIMESTAMP.ToString()] != null)
                             {
-                                SetNavElemAttribute(parentnode, TagDefine.TagAttribute.EARLIEST_TIMESTAMP.ToString(),
-                                    curchild.Attributes[TagDefine.TagAttribute.EARLIEST_TIMESTAMP.ToString()].Value);
+                                lEarliest = Math.Min(lEarliest, Convert.ToInt64(
+                                    curchild.Attributes[TagDefine.TagAttribute.EARLIEST_TIMESTAMP.ToString()].Value));
                                 if (curchild.Attributes[TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString()] != null)
                                 {
-                                    SetNavElemAttribute(parentnode, TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString(),
-                                        curchild.Attributes[TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString()].Value);
-                                    break;
+                                    lLatest = Math.Max(lLatest, Convert.ToInt64(
+                                        curchild.Attributes[TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString()].Value));
                                 }
                                 else
                                 {
-                                    SetNavElemAttribute(parentnode, TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString(), "0");
-                                    break;
+                                    lLatest = Math.Max(lLatest, 0);
                                 }
                             }
+                        }
+                        if (lEarliest != long.MaxValue)
+                        {
+                            SetNavElemAttribute(parentnode, TagDefine.TagAttribute.EARLIEST_TIMESTAMP.ToString(), lEarliest.ToString());
+                            SetNavElemAttribute(parentnode, TagDefine.TagAttribute.LATEST_TIMESTAMP.ToString(), lLatest.ToString());
                         }
                     }
                 }
@@ -851,8 +883,9 @@ namespace BDJApplicationDOMCore
 
         public bool SetLivePage(int nLayerIdx, int nPageIdx)
         {
-            // Only -1 is rejected; other negative indices are stored as given.
-            if (nLayerIdx == -1 || nPageIdx == -1)
+            // Only -1 is rejected; other negative indices are stored as given. Nothing is stored
+            // while LivePageNode is null (editing disabled).
+            if (nLayerIdx == -1 || nPageIdx == -1 || LivePageNode == null)
                 return (false);
 			SetNavElemAttribute(LivePageNode, NavElemAttributesName.activeLayer.ToString(), nLayerIdx.ToString());
 			SetNavElemAttribute(LivePageNode, NavElemAttributesName.activePage.ToString(), nPageIdx.ToString());
@@ -863,8 +896,10 @@ namespace BDJApplicationDOMCore
         {
             nLayerIdx = -1;
             nPageIdx = -1;
-            // Needs editing enabled, since LivePageNode is null otherwise. A fresh node holds -1,
-            // so this returns false until SetLivePage runs.
+            // With editing disabled LivePageNode is null, and this returns false. A fresh node
+            // holds -1, so this returns false until SetLivePage runs.
+            if (LivePageNode == null)
+                return (false);
             if(LivePageNode.Attributes[NavElemAttributesName.activeLayer.ToString()] != null)
                 nLayerIdx = System.Convert.ToInt32(LivePageNode.Attributes[NavElemAttributesName.activeLayer.ToString()].Value);
             if (LivePageNode.Attributes[NavElemAttributesName.activePage.ToString()] != null)

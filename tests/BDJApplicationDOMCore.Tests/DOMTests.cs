@@ -128,6 +128,8 @@ namespace BDJApplicationDOMCore.Tests
             Assert.True(parser.DuplicationOutputDOM(parser.ParseDOMID, "urn:out", out unOutputID));
             Assert.Null(parser.ParsingDOM.TitlesInfoRoot);
             Assert.Null(parser.ParsingDOM.AddNavElem(NavElemTagName.titleInfo, "T1"));
+            int nLayer, nPage;
+            Assert.False(parser.ParsingDOM.GetLivePage(out nLayer, out nPage));
         }
 
         [Fact]
@@ -196,6 +198,8 @@ namespace BDJApplicationDOMCore.Tests
             XmlNode early = dom.AddNavElem(NavElemTagName.contentInfo, "20240315ABCDEFGHI00000001");
             dom.SetNavElemAttribute(late, "FRAMES", "10");
             dom.SetNavElemAttribute(late, "NUMTRACK", "1");
+            dom.SetNavElemAttribute(late, "EARLIEST_TIMESTAMP", "50");
+            dom.SetNavElemAttribute(late, "LATEST_TIMESTAMP", "400");
             dom.SetNavElemAttribute(early, "FRAMES", "5");
             dom.SetNavElemAttribute(early, "NUMTRACK", "2");
             dom.SetNavElemAttribute(early, "EARLIEST_TIMESTAMP", "100");
@@ -208,8 +212,8 @@ namespace BDJApplicationDOMCore.Tests
             Assert.Equal("1", Att(late, TagDefine.TagAttribute.DISPLAYORDER));
             Assert.Equal("15", year.Attributes["FRAMES"].Value);
             Assert.Equal("3", year.Attributes["NUMTRACK"].Value);
-            Assert.Equal("100", Att(year, TagDefine.TagAttribute.EARLIEST_TIMESTAMP));
-            Assert.Equal("200", Att(year, TagDefine.TagAttribute.LATEST_TIMESTAMP));
+            Assert.Equal("50", Att(year, TagDefine.TagAttribute.EARLIEST_TIMESTAMP));
+            Assert.Equal("400", Att(year, TagDefine.TagAttribute.LATEST_TIMESTAMP));
         }
 
         [Fact]
@@ -253,11 +257,16 @@ namespace BDJApplicationDOMCore.Tests
             XmlNode node = dom.AddNavElem(NavElemTagName.dayInfo, "20240315");
             Assert.Equal("urn:init", node.NamespaceURI);
             Assert.Same(dom.GetDOMTree().DocumentElement, dom.NavRootNode.ParentNode);
+            Assert.True(dom.SetLivePage(2, 3));
 
             string strPath = Path.GetTempFileName();
             dom.GetDOMTree().Save(strPath);
             var opened = new CPresentationDOM(strPath);
             Assert.NotNull(opened.FindNavNode(NavElemTagName.dayInfo, "Day20240315"));
+            // The stored date tree and live page are read back, not created anew.
+            Assert.Same(opened.FindNavNode(NavElemTagName.dateInfo, "dateInfo"), opened.DateInfoRoot);
+            int nLayer, nPage;
+            Assert.True(opened.GetLivePage(out nLayer, out nPage));
         }
     }
 }
