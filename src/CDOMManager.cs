@@ -46,8 +46,8 @@ namespace BDJApplicationDOMCore
             return (xmlContainer.Remove(unDOMID));
         }
 
-        public static bool GetDOMByID(uint unDOMQueryID, out AppDocument unDOMInstance) {
-            return (xmlContainer.TryGetValue(unDOMQueryID, out unDOMInstance));
+        public static bool GetDOMByID(uint unDOMQueryID, out AppDocument hDOMInstance) {
+            return (xmlContainer.TryGetValue(unDOMQueryID, out hDOMInstance));
         }
 
         /// <summary>

@@ -40,9 +40,9 @@ namespace BDJApplicationDOMCore
     {
         #region Private data
 
-        private uint m_unModalID;
-        private uint m_unIDNumber;
-        private bool m_bHLObjectStatus;
+        private uint m_unTemplateID;
+        private uint m_unHandleID;
+        private bool m_bEnableHighlight;
         private XmlNode m_NavRootNode;
         private XmlNode m_DateInfoRootNode;
         private XmlNode m_TitlesInfoRootNode;
@@ -55,20 +55,20 @@ namespace BDJApplicationDOMCore
 
         public uint TemplateID
         {
-            get { return m_unModalID; }
-            set { m_unModalID = value; }
+            get { return m_unTemplateID; }
+            set { m_unTemplateID = value; }
         }
 
         public uint HandleID
         {
-            get { return m_unIDNumber; }
-            set { m_unIDNumber = value; }
+            get { return m_unHandleID; }
+            set { m_unHandleID = value; }
         }
 
         public bool ENABLEHIGHLIGHT
         {
-            get { return m_bHLObjectStatus; }
-            set { m_bHLObjectStatus = value;}
+            get { return m_bEnableHighlight; }
+            set { m_bEnableHighlight = value;}
         }
 
         /// <summary>
@@ -286,7 +286,7 @@ namespace BDJApplicationDOMCore
             // removed, and all read as null on this copy.
             this.TemplateID = srcDOM.TemplateID;
             m_bEnableEditingDOMItem = bEnableEditingDOMItem;
-            m_bHLObjectStatus = srcDOM.ENABLEHIGHLIGHT;
+            m_bEnableHighlight = srcDOM.ENABLEHIGHLIGHT;
             if (!m_bEnableEditingDOMItem && NavRootNode != null)
             {
                 m_LivePageNode = _FindNavRootChild(NavElemTagName.livePage);
@@ -689,8 +689,8 @@ namespace BDJApplicationDOMCore
                 if(parentnode.LocalName.CompareTo(TagDefine.TagNode.dayInfo.ToString()) == 0)
                     bAddDisplayOrderFlag = true;
 
-                int totalFrame = 0;
-                int nTracks = 0;
+                int nTotalTracks = 0;
+                int nTotalFrames = 0;
                 foreach (object obj in vtrNodes)
                 {
                     XmlElement node = obj as XmlElement;
@@ -703,21 +703,21 @@ namespace BDJApplicationDOMCore
                     // to the parent under the same attribute names.
                     if (node.Attributes[TagDefine.TagValue.FRAMES.ToString()] != null)
                     {
-                        nTracks += System.Convert.ToInt32(node.Attributes[TagDefine.TagValue.FRAMES.ToString()].Value);
+                        nTotalFrames += System.Convert.ToInt32(node.Attributes[TagDefine.TagValue.FRAMES.ToString()].Value);
                     }
                     if (node.Attributes[TagDefine.TagValue.NUMTRACK.ToString()] != null)
                     {
-                        totalFrame += System.Convert.ToInt32(node.Attributes[TagDefine.TagValue.NUMTRACK.ToString()].Value);
+                        nTotalTracks += System.Convert.ToInt32(node.Attributes[TagDefine.TagValue.NUMTRACK.ToString()].Value);
                     }
                     parentnode.AppendChild(node);
                 }
                 vtrNodes.Clear();
                 // append total attributes for this node
-                if (totalFrame > 0)
-                    SetNavElemAttribute(parentnode, TagDefine.TagValue.NUMTRACK.ToString(), totalFrame.ToString());
+                if (nTotalTracks > 0)
+                    SetNavElemAttribute(parentnode, TagDefine.TagValue.NUMTRACK.ToString(), nTotalTracks.ToString());
                 // A zero sum leaves any total written earlier on the parent unchanged.
-                if (nTracks > 0)
-                    SetNavElemAttribute(parentnode, TagDefine.TagValue.FRAMES.ToString(), nTracks.ToString());
+                if (nTotalFrames > 0)
+                    SetNavElemAttribute(parentnode, TagDefine.TagValue.FRAMES.ToString(), nTotalFrames.ToString());
 
                 // append start date and end date attributes for this node
                 if (parentnode != DateInfoRoot)

@@ -8,7 +8,7 @@ namespace BDJApplicationDOMCore
     public class CTemplateDOM : AppDocument
     {
         private string m_strTemplatePath;
-        private uint m_unIDNumber;
+        private uint m_unHandleID;
 
         public string TemplatePath
         {
@@ -17,8 +17,8 @@ namespace BDJApplicationDOMCore
         }
         public uint HandleID
         {
-            get { return m_unIDNumber; }
-            set { m_unIDNumber = value; }
+            get { return m_unHandleID; }
+            set { m_unHandleID = value; }
         }
     }
 }

@@ -97,22 +97,22 @@ namespace BDJApplicationDOMCore
         /// Resetting is skipped when the ID is already the current one, so a repeated call returns
         /// true without touching the entries again; uint.MaxValue always returns false.
         /// </summary>
-        public bool ResetNavigationInfoByDOMID(uint unResentPresentationDOMID)
+        public bool ResetNavigationInfoByDOMID(uint unResetPresentationDOMID)
         {
             bool bRetVal = false;
-            if (unResentPresentationDOMID != uint.MaxValue)
+            if (unResetPresentationDOMID != uint.MaxValue)
             {        
-                if (unResentPresentationDOMID!= (uint)m_unCurParseDOMID)
+                if (unResetPresentationDOMID!= (uint)m_unCurParseDOMID)
                 {
                     AppDocument hDocument = null;
-                    CDOMManager.GetDOMByID(unResentPresentationDOMID, out hDocument);
+                    CDOMManager.GetDOMByID(unResetPresentationDOMID, out hDocument);
                     if (null == hDocument)
                     {
                         return bRetVal;
                     }
                     // The current ID and document change only after the lookup succeeds, so an
                     // unknown ID leaves the parser unchanged.
-                    m_unCurParseDOMID = unResentPresentationDOMID;
+                    m_unCurParseDOMID = unResetPresentationDOMID;
                     m_hParsingDOM = hDocument as CPresentationDOM;
                     bRetVal = m_hParsingDOM.ResetNavigationInfoChildNodes();
                 }
