@@ -565,7 +565,7 @@ namespace BDJApplicationDOMCore
             {
                 foreach (XmlNode childnode in currentnode.ChildNodes)
                 {
-                    var attribute = childnode.Attributes[TagDefine.TagAttribute.ID.ToString()] as XmlAttribute;
+                    var attribute = childnode.Attributes[TagDefine.TagAttribute.ID.ToString()];
                     if (attribute != null && ID == attribute.Value)
                     {
                         return (childnode);
@@ -667,7 +667,7 @@ namespace BDJApplicationDOMCore
             {
                 var vtrNodes = new ArrayList();
                 XmlNode vcurnode = parentnode.FirstChild;
-                while ((vcurnode) != null)
+                while (vcurnode != null)
                 {
                     this._SortNavNodesBody(vcurnode);
 
@@ -782,7 +782,7 @@ namespace BDJApplicationDOMCore
 
             if (monthnode.Attributes[TagDefine.TagAttribute.TOTALDAY.ToString()] == null)
                 SetNavElemAttribute(monthnode, TagDefine.TagAttribute.TOTALDAY.ToString(),
-                    Convert.ToInt32(myCalendar.GetDaysInMonth(nYear, nMonth)).ToString());
+                    myCalendar.GetDaysInMonth(nYear, nMonth).ToString());
             return (true);
         }
 
@@ -805,7 +805,7 @@ namespace BDJApplicationDOMCore
             // found.
             if (node.LocalName.CompareTo(TagDefine.TagNode.monthInfo.ToString()) == 0)
             {
-                strRepName = this._LoadLocString((TagDefine.TagNode.monthLoc));
+                strRepName = this._LoadLocString(TagDefine.TagNode.monthLoc);
 
                 if (strRepName.CompareTo(string.Empty) == 0)
                     strRepName = "Month";
@@ -821,7 +821,7 @@ namespace BDJApplicationDOMCore
                 node.LocalName.CompareTo(TagDefine.TagNode.dayInfo.ToString()) == 0 ||
                 node.LocalName.CompareTo(TagDefine.TagNode.contentInfo.ToString()) == 0)
             {
-                strRepName = this._LoadLocString((TagDefine.TagNode.dayLoc));
+                strRepName = this._LoadLocString(TagDefine.TagNode.dayLoc);
 
                 if (strRepName.CompareTo(string.Empty) == 0)
                     strRepName = "Day";
@@ -839,7 +839,7 @@ namespace BDJApplicationDOMCore
             // beyond the month's length throws.
             var rDateTime = new DateTime(nYear, nMonth, nDay, new GregorianCalendar());
             if (node.Attributes[TagDefine.TagAttribute.STARTTIME.ToString()] == null)
-                SetNavElemAttribute(node, TagDefine.TagAttribute.STARTTIME.ToString(), (rDateTime.Ticks).ToString());
+                SetNavElemAttribute(node, TagDefine.TagAttribute.STARTTIME.ToString(), rDateTime.Ticks.ToString());
 
             return (true);
         }
@@ -922,7 +922,7 @@ namespace BDJApplicationDOMCore
    
             m_DateInfoRootNode = null;
             m_LivePageNode = null;
-            m_ResourcesInfoRoot = null; ;
+            m_ResourcesInfoRoot = null;
             m_TitlesInfoRootNode = null;
             bResult = true;
             

@@ -42,7 +42,7 @@ namespace BDJApplicationDOMCore
                 // HandleID is set from the ID the manager assigned, so the document knows its own
                 // registration key.
                 CDOMManager.AddDOM(ParsingDOM, out m_unCurParseDOMID);
-                ParsingDOM.HandleID = (uint)m_unCurParseDOMID;
+                ParsingDOM.HandleID = m_unCurParseDOMID;
             }
             unDestinationDOMID = ParseDOMID;
             return true;
@@ -65,7 +65,7 @@ namespace BDJApplicationDOMCore
             if (null != ParsingDOM)
             {
                 CDOMManager.AddDOM(ParsingDOM, out m_unCurParseDOMID);
-                ParsingDOM.HandleID = (uint)m_unCurParseDOMID;
+                ParsingDOM.HandleID = m_unCurParseDOMID;
                 bRetVal = true;
             }
             unDestinationDOMID = ParseDOMID;
@@ -86,7 +86,7 @@ namespace BDJApplicationDOMCore
             if (null != ParsingDOM)
             {
                 CDOMManager.AddDOM(ParsingDOM, out m_unCurParseDOMID);
-                ParsingDOM.HandleID = (uint)m_unCurParseDOMID;
+                ParsingDOM.HandleID = m_unCurParseDOMID;
                 bRetVal = true;
             }
             unDestinationDOMID = ParseDOMID;
@@ -102,7 +102,7 @@ namespace BDJApplicationDOMCore
             bool bRetVal = false;
             if (unResetPresentationDOMID != uint.MaxValue)
             {        
-                if (unResetPresentationDOMID!= (uint)m_unCurParseDOMID)
+                if (unResetPresentationDOMID!= m_unCurParseDOMID)
                 {
                     AppDocument hDocument = null;
                     CDOMManager.GetDOMByID(unResetPresentationDOMID, out hDocument);
